@@ -88,6 +88,14 @@ namespace SBODI_Server
                 case "Login": return Login(command);
                 case "Logout": Sessions.TryRemove(session.ID, out _); return null;
                 case "ExecuteSQL": return Bom("oRecordset", new XElement("Recordset", Rows(Value(command, "DoQuery"))));
+                case "GetBusinessObjectTemplate": return Template(Value(command, "Object"));
+                case "GetBusinessObjectXmlSchema": return Schema(Value(command, "Object"));
+                case "AddObject": return AddObject(command);
+                case "GetByKey": return GetByKey(command);
+                case "UpdateObject": return UpdateObject(command);
+                case "RemoveObject": return RemoveObject(command);
+                case "CancelObject": return CloseDocument(command, true);
+                case "CloseObject": return CloseDocument(command, false);
                 default: throw new FaultException("Unknown command " + command.Name.LocalName);
             }
         }
@@ -100,7 +108,8 @@ namespace SBODI_Server
                 Database = Value(command, "DatabaseName"),
                 UserID = Value(command, "DatabaseUsername"),
                 Password = Value(command, "DatabasePassword"),
-                AllowUserVariables = true
+                AllowUserVariables = true,
+                IgnoreCommandTransaction = true
             };
             session = new Session { ID = Guid.NewGuid().ToString("N"), ConnectionString = builder.ConnectionString, UserCode = Value(command, "CompanyUsername") };
             if (Rows("SELECT INTERNAL_K FROM OUSR WHERE USER_CODE=@p0 AND UserPassword=@p1", session.UserCode, Value(command, "CompanyPassword")).Length == 0)
