@@ -96,6 +96,16 @@ namespace SBODI_Server
                 case "RemoveObject": return RemoveObject(command);
                 case "CancelObject": return CloseDocument(command, true);
                 case "CloseObject": return CloseDocument(command, false);
+                case "Format_DateToString": return new XElement("Result", Date(command, "inDate").ToString((string)Company().Element("DateFormat"), CultureInfo.InvariantCulture));
+                case "Format_StringToDate": return new XElement("Result", Date(command, "inStr", (string)Company().Element("DateFormat")).ToString("yyyyMMdd"));
+                case "Format_MoneyToString": return MoneyToString(command);
+                case "GetSystemCurrency": return new XElement("Currency", (string)Company().Element("SysCurrncy"));
+                case "GetLocalCurrency": return new XElement("Currency", (string)Company().Element("MainCurncy"));
+                case "GetCurrencyRate": return CurrencyRate(command);
+                case "GetBPList": return BPList(command);
+                case "GetDueDate": return DueDate(command);
+                case "GetItemPrice": return ItemPrice(command);
+                case "GetObjectPermission": return ObjectPermission(command);
                 default: throw new FaultException("Unknown command " + command.Name.LocalName);
             }
         }
