@@ -9,7 +9,7 @@ namespace DIServer.Common
         /// <summary>
         /// This document is shared by XmlControl, GetData, Replace, Delete and InsertElement.
         /// XmlControl must load it first, or their lookups find nothing and they throw on null.
-        /// Their edits stay in memory, because no method here saves this document.
+        /// Their edits stay in memory until Save writes this document back to the file XmlControl loaded.
         /// </summary>
         protected XmlDocument objXmlDoc = new XmlDocument();
         protected string strXmlFile;
@@ -72,7 +72,7 @@ namespace DIServer.Common
             // The new child is appended under the first MainNode match; no match leaves a null
             // parent and throws.
             cChellOperator.AppendChild(cChild);
-            for (int i = 0; i < Element.Length - 1; i++)
+            for (int i = 0; i < Element.Length; i++)
             {
                 XmlElement cDoctype = xmlDoc.CreateElement(Element[i]);
                 cDoctype.InnerText = Content[i];
@@ -90,7 +90,7 @@ namespace DIServer.Common
             XmlElement cChild = xmlDoc.CreateElement(ChildNode);
             cChild.SetAttribute("value", CValue);
             cChellOperator.AppendChild(cChild);
-            for (int i = 0; i < mContent.Length - 1; i++)
+            for (int i = 0; i < mContent.Length; i++)
             {
                 XmlElement cDoctype = xmlDoc.CreateElement(Manager);
                 cDoctype.InnerText = mContent[i];
@@ -99,7 +99,7 @@ namespace DIServer.Common
                 cDoctype.SetAttribute("value", CValue);
                 cChild.AppendChild(cDoctype);
             }
-            for (int i = 0; i < eContent.Length - 1; i++)
+            for (int i = 0; i < eContent.Length; i++)
             {
                 XmlElement cDoctype = xmlDoc.CreateElement(Employee);
                 cDoctype.InnerText = eContent[i];
@@ -117,7 +117,7 @@ namespace DIServer.Common
             // returned.
             XmlElement cChild = xmlDoc.CreateElement(xmlNode.FirstChild.Name);
             xCenter.AppendChild(cChild);
-            for (int i = 0; i < xmlNode.FirstChild.ChildNodes.Count - 1; i++)
+            for (int i = 0; i < xmlNode.FirstChild.ChildNodes.Count; i++)
             {
                 XmlElement cDoctype = xmlDoc.CreateElement(xmlNode.FirstChild.ChildNodes[i].Name);
                 cDoctype.InnerText = xmlNode.FirstChild.ChildNodes[i].InnerText;
@@ -159,9 +159,7 @@ namespace DIServer.Common
             if (xNode != null && xNode.HasChildNodes)
             {
                 XmlNodeList xNodeList;
-                // The leading // searches the whole document rather than only below xNode, so the
-                // parent lookup only decides whether the search runs at all.
-                xNodeList = xNode.SelectNodes("//" + sNodeName + "[@value='" + sNodeValue + "']");
+                xNodeList = xNode.SelectNodes(".//" + sNodeName + "[@value='" + sNodeValue + "']");
                 for (int i = 0; i < xNodeList.Count; i++)
                 {
                     if (xNodeList.Item(i).InnerText.ToString() == sNodeText)
@@ -220,6 +218,13 @@ namespace DIServer.Common
             // ReadXml infers tables from the fragment's shape. Tables[0] is the first inferred
             // table and throws if the fragment yields none.
             return ds.Tables[0].DefaultView;
+        }
+        /// <summary>
+        /// 保存XmlControl载入的文档到其文件
+        /// </summary>
+        public void Save()
+        {
+            objXmlDoc.Save(strXmlFile);
         }
         public void Replace(string XmlPathNode, string Content)
         {
@@ -296,6 +301,14 @@ namespace DIServer.Common
 
         public void GetXmlFileValue(string xmlPath, string AppKey, ref string AppValue)
         {
+            XmlDocument xDoc = new XmlDocument();
+            xDoc.XmlResolver = null;
+            xDoc.Load(xmlPath);
+            XmlElement xElem1 = (XmlElement)xDoc.SelectSingleNode("//appSettings/add[@key='" + AppKey + "']");
+            if (xElem1 != null)
+            {
+                AppValue = xElem1.GetAttribute("value");
+            }
         }
     }
 }
