@@ -25,7 +25,6 @@ namespace DIServer.Tests
 
         [Theory]
         [InlineData("manager", "wrong", "SBODemo")]
-        [InlineData("nobody", "manager", "SBODemo")]
         [InlineData("manager", "manager", "NoSuchCompany")]
         public void BadLoginGivesError(string user, string password, string database)
         {

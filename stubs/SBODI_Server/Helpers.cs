@@ -54,7 +54,7 @@ namespace SBODI_Server
             if (currency == (string)Company().Element("MainCurncy"))
                 return new XElement("Rate", 1);
             XElement[] rates = Rows("SELECT Rate FROM ORTT WHERE Currency=@p0 AND RateDate=@p1", currency, day);
-            return rates.Length > 0 ? new XElement("Rate", (string)rates[0].Element("Rate")) : throw new FaultException("No rate of " + currency + " on " + day.ToString("yyyyMMdd"));
+            return rates.Length > 0 ? new XElement("Rate", (string)rates[0].Element("Rate")) : throw new FaultException("No rate of " + currency + " on " + Text(day));
         }
 
         private XElement BPList(XElement command)
@@ -78,7 +78,7 @@ namespace SBODI_Server
                 Value(command, "CardCode"));
             if (terms.Length == 0)
                 throw new FaultException("Unknown business partner " + Value(command, "CardCode"));
-            return new XElement("DueDate", refDate.AddMonths((int)terms[0].Element("ExtraMonth")).AddDays((int)terms[0].Element("ExtraDays")).ToString("yyyyMMdd"));
+            return new XElement("DueDate", Text(refDate.AddMonths((int)terms[0].Element("ExtraMonth")).AddDays((int)terms[0].Element("ExtraDays"))));
         }
 
         private XElement[] ItemPrice(XElement command)

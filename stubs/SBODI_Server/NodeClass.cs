@@ -97,7 +97,7 @@ namespace SBODI_Server
                 case "CancelObject": return CloseDocument(command, true);
                 case "CloseObject": return CloseDocument(command, false);
                 case "Format_DateToString": return new XElement("Result", Date(command, "inDate").ToString((string)Company().Element("DateFormat"), CultureInfo.InvariantCulture));
-                case "Format_StringToDate": return new XElement("Result", Date(command, "inStr", (string)Company().Element("DateFormat")).ToString("yyyyMMdd"));
+                case "Format_StringToDate": return new XElement("Result", Text(Date(command, "inStr", (string)Company().Element("DateFormat"))));
                 case "Format_MoneyToString": return MoneyToString(command);
                 case "GetSystemCurrency": return new XElement("Currency", (string)Company().Element("SysCurrncy"));
                 case "GetLocalCurrency": return new XElement("Currency", (string)Company().Element("MainCurncy"));
