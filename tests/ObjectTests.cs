@@ -51,6 +51,9 @@ namespace DIServer.Tests
             XmlDocument schema = new Item().GetEmptyItemXml(Session);
             Assert.Equal("schema", schema.DocumentElement.LocalName);
             Assert.NotNull(schema.SelectSingleNode("//*[@name='Items']//*[@name='ItemCode']"));
+            XmlDocument item = new ExecuteSQL().GetBusinessObjectTemplate(Session, "oItems");
+            item.Schemas.Add(null, new XmlNodeReader(schema));
+            item.Validate(null);
         }
 
         [Fact]

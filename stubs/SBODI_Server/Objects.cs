@@ -74,9 +74,9 @@ namespace SBODI_Server
         /// <summary>
         /// An xs:element holding a sequence of the given elements
         /// </summary>
-        private static XElement Element(string name, XElement[] children, string maxOccurs = "1")
+        private static XElement Element(string name, XElement[] children, string maxOccurs = null)
         {
-            return new XElement(Xs + "element", new XAttribute("name", name), new XAttribute("maxOccurs", maxOccurs),
+            return new XElement(Xs + "element", new XAttribute("name", name), maxOccurs == null ? null : new XAttribute("maxOccurs", maxOccurs),
                 new XElement(Xs + "complexType", new XElement(Xs + "sequence", children)));
         }
 
