@@ -74,10 +74,11 @@ namespace SBODI_Server
         private XElement DueDate(XElement command)
         {
             DateTime refDate = Date(command, "refDate");
+            string cardCode = Value(command, "CardCode");
             XElement[] terms = Rows("SELECT COALESCE(g.ExtraMonth, 0) AS ExtraMonth, COALESCE(g.ExtraDays, 0) AS ExtraDays FROM OCRD c LEFT JOIN OCTG g ON g.GroupNum=c.PayTermsGrpCode WHERE c.CardCode=@p0",
-                Value(command, "CardCode"));
+                cardCode);
             if (terms.Length == 0)
-                throw new FaultException("Unknown business partner " + Value(command, "CardCode"));
+                throw new FaultException("Unknown business partner " + cardCode);
             return new XElement("DueDate", Text(refDate.AddMonths((int)terms[0].Element("ExtraMonth")).AddDays((int)terms[0].Element("ExtraDays"))));
         }
 
@@ -85,10 +86,11 @@ namespace SBODI_Server
         {
             Amount(command, "Quantity");
             Date(command, "Date");
+            string cardCode = Value(command, "CardCode"), itemCode = Value(command, "ItemCode");
             XElement[] prices = Rows("SELECT p.Price, p.Currency FROM OCRD c JOIN ITM1 p ON p.PriceList=COALESCE(c.PriceListNum, 1) WHERE c.CardCode=@p0 AND p.ItemCode=@p1",
-                Value(command, "CardCode"), Value(command, "ItemCode"));
+                cardCode, itemCode);
             if (prices.Length == 0)
-                throw new FaultException("No price of item " + Value(command, "ItemCode") + " for business partner " + Value(command, "CardCode"));
+                throw new FaultException("No price of item " + itemCode + " for business partner " + cardCode);
             return new[] { prices[0].Element("Price"), prices[0].Element("Currency") };
         }
 

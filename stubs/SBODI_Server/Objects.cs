@@ -19,6 +19,11 @@ namespace SBODI_Server
             public bool Assigned;
             public string[] Fields;
             public string[] Columns;
+
+            /// <summary>
+            /// The condition on the key column, whose value is @p0
+            /// </summary>
+            public string ByKey => " WHERE `" + Columns[0] + "`=@p0";
         }
 
         private static readonly XNamespace Xs = "http://www.w3.org/2001/XMLSchema";
@@ -139,7 +144,7 @@ namespace SBODI_Server
             using (MySqlConnection connection = Open())
             {
                 XElement[] found = sections.Select(s => new XElement(s.Name, Rows(connection, "SELECT " + string.Join(",", s.Fields.Select((f, i) => "`" + s.Columns[i] + "` AS `" + f + "`"))
-                    + " FROM " + s.Table + " WHERE `" + s.Columns[0] + "`=@p0", key))).ToArray();
+                    + " FROM " + s.Table + s.ByKey, key))).ToArray();
                 if (!found[0].HasElements)
                     throw new FaultException("No " + objectName + " with key " + key);
                 return Bom(objectName, found);
@@ -163,10 +168,9 @@ namespace SBODI_Server
             using (MySqlConnection connection = Open())
             using (MySqlTransaction transaction = connection.BeginTransaction())
             {
-                if (Execute(connection, "DELETE FROM " + sections[0].Table + " WHERE `" + sections[0].Columns[0] + "`=@p0", key) == 0)
-                    throw new FaultException("No " + sections[0].Name + " row with key " + key);
-                foreach (Section section in sections.Skip(1))
-                    Execute(connection, "DELETE FROM " + section.Table + " WHERE `" + section.Columns[0] + "`=@p0", key);
+                foreach (Section section in sections)
+                    if (Execute(connection, "DELETE FROM " + section.Table + section.ByKey, key) == 0 && section == sections[0])
+                        throw new FaultException("No " + section.Name + " row with key " + key);
                 transaction.Commit();
             }
             return null;
@@ -190,7 +194,7 @@ namespace SBODI_Server
         private void Change(Section[] sections, string key, string assignments, string[] values)
         {
             using (MySqlConnection connection = Open())
-                if (Execute(connection, "UPDATE " + sections[0].Table + " SET " + assignments + " WHERE `" + sections[0].Columns[0] + "`=@p0", new object[] { key }.Concat(values).ToArray()) == 0)
+                if (Execute(connection, "UPDATE " + sections[0].Table + " SET " + assignments + sections[0].ByKey, new object[] { key }.Concat(values).ToArray()) == 0)
                     throw new FaultException("No " + sections[0].Name + " row with key " + key);
         }
 
