@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Xml;
 using System.Text;
+using System.Security;
 using SBODI_Server;
 using DIModel;
 
@@ -27,7 +28,7 @@ namespace DIServer
 			sInput+= "</env:Header>";
 			sInput+= "<env:Body>";
 			sInput+= "<dis:ExecuteSQL xmlns:dis=\"http://www.sap.com/SBO/DIS\">";
-			sInput += "<DoQuery>" + strSql + "</DoQuery>";
+			sInput += "<DoQuery>" + SecurityElement.Escape(strSql) + "</DoQuery>";
 			sInput+= "</dis:ExecuteSQL></env:Body></env:Envelope>";
 			sReturn = odoNode.Interact(sInput);	
 
@@ -328,7 +329,7 @@ namespace DIServer
 			sInput+= "<env:Body>";
 			sInput+= "<dis:GetItemPrice xmlns:dis=\"http://www.sap.com/SBO/DIS\">";
 			sInput += "<CardCode>" + sCardCode + "</CardCode>";
-			sInput+= "<ItemCode>" + sItemCode + "</ItemCode>";
+			sInput+= "<ItemCode>" + SecurityElement.Escape(sItemCode) + "</ItemCode>";
 			sInput+= "<Quantity>" + sQuantity + "</Quantity>";
 			sInput+= "<Date>" + sDate + "</Date>";			
 			sInput+= "</dis:GetItemPrice></env:Body></env:Envelope>";
@@ -608,10 +609,10 @@ namespace DIServer
 			sInput+= "<DatabaseServer>" + _info.DataBaseServer + "</DatabaseServer>";
 			sInput+= "<DatabaseName>" + _info.DataBaseName + "</DatabaseName>";
 			sInput+= "<DatabaseType>" + _info.DataBaseType + "</DatabaseType>";
-			sInput+= "<DatabaseUsername>" + _info.DataBaseUserName + "</DatabaseUsername>";
-			sInput+= "<DatabasePassword>" + _info.DataBasePassword + "</DatabasePassword>";
-			sInput+= "<CompanyUsername>" + _info.CompanyUserName + "</CompanyUsername>";
-			sInput+= "<CompanyPassword>" + _info.CompanyPassword + "</CompanyPassword>";
+			sInput+= "<DatabaseUsername>" + SecurityElement.Escape(_info.DataBaseUserName) + "</DatabaseUsername>";
+			sInput+= "<DatabasePassword>" + SecurityElement.Escape(_info.DataBasePassword) + "</DatabasePassword>";
+			sInput+= "<CompanyUsername>" + SecurityElement.Escape(_info.CompanyUserName) + "</CompanyUsername>";
+			sInput+= "<CompanyPassword>" + SecurityElement.Escape(_info.CompanyPassword) + "</CompanyPassword>";
 			sInput+= "<Language>" + _info.Language + "</Language>";
 			sInput+= "<LicenseServer>" + _info.LicenseServer + "</LicenseServer>";
 			sInput+= "</dis:Login></env:Body></env:Envelope>";
@@ -641,7 +642,7 @@ namespace DIServer
 					}
 				}
 			}
-			if(sReturn.IndexOf("<env:Fault>")==1 && !rValue.StartsWith("Error"))
+			if(sReturn.IndexOf("<env:Fault>")!=-1 && !rValue.StartsWith("Error"))
 			{
 				rValue="Error: "+rValue;
 			}
@@ -693,7 +694,7 @@ namespace DIServer
 					}
 				}
 			}
-			if(sReturn.IndexOf("<env:Fault>")==1 && !rValue.StartsWith("Error"))
+			if(sReturn.IndexOf("<env:Fault>")!=-1)
 			{
 				return false;
 			}
@@ -740,7 +741,7 @@ namespace DIServer
 				values.MoveNext();
 				temp=(string)values.Current;
 				strarr=temp.Split(new Char[]{'|'});				
-				strBuilder.Append(" and  "+ keys.Current + " " +strarr[0] + " "+strarr[1]+" ");
+				strBuilder.Append(" and  "+ keys.Current + " " +strarr[0] + " N'"+strarr[1].Replace("'", "''")+"' ");
 			}
 
 			strQuotationList.Append(sql+strBuilder.ToString());
@@ -771,7 +772,7 @@ namespace DIServer
 			ExecuteSQL obj=new ExecuteSQL();
 			string Object="oItems";
 			string sKey="";
-			sKey="<ItemCode>"+ItemCode+"</ItemCode> ";
+			sKey="<ItemCode>"+SecurityElement.Escape(ItemCode)+"</ItemCode> ";
 			return obj.xmlGetByKey(SessionID,Object,sKey);
 
 		}
@@ -790,7 +791,7 @@ namespace DIServer
 				values.MoveNext();
 				temp=(string)values.Current;
 				strarr=temp.Split(new Char[]{'|'});				
-				strBuilder.Append(" and  "+ keys.Current + " " +strarr[0] + " "+strarr[1]+" ");
+				strBuilder.Append(" and  "+ keys.Current + " " +strarr[0] + " N'"+strarr[1].Replace("'", "''")+"' ");
 			}
 
 			strItemList.Append(sql+strBuilder.ToString());

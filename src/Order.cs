@@ -52,7 +52,7 @@ namespace DIServer
                 g.MoveNext();
                 temp = (string)g.Current;
                 str = temp.Split('|');
-                strb1.Append(" and  " + f.Current.ToString() +" "+ str[0].ToString() +" "+ str[1].ToString() +" ");
+                strb1.Append(" and  " + f.Current.ToString() +" "+ str[0].ToString() +" N'"+ str[1].ToString().Replace("'", "''") +"' ");
             }
             strb.Append(sql + strb1.ToString());
             return this.SelectOrder(SessionID, strb.ToString());

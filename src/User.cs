@@ -66,6 +66,7 @@ namespace DIServer
             {
                 try
                 {
+                    _info = new DIModel.MUser_Info();
                     _info.InternalKey = temp.SelectNodes("//InternalKey").Item(0).InnerText;
                     _info.UserCode = temp.SelectNodes("//UserCode").Item(0).InnerText;
                     _info.UserName = temp.SelectNodes("//UserName").Item(0).InnerText;

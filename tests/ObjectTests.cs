@@ -103,6 +103,8 @@ namespace DIServer.Tests
 
             Assert.True(users.IsAdmin(Session, clerk));
             Assert.Equal("clerk@example.com", users.GetUser(Session, clerk).eMail);
+            users.GetUser(Session, "manager");
+            Assert.Equal(clerk, info.UserCode);
         }
 
         [Fact]

@@ -21,6 +21,12 @@ namespace DIServer.Tests
 
             server.Logout(session);
             Assert.Contains("<env:Fault>", new ExecuteSQL().xmlExecuteSQL(session, "select 1 as one").InnerXml);
+
+            DIModel.MLogon_Info clerk = Logon();
+            clerk.CompanyUserName = Unique("U");
+            clerk.CompanyPassword = "a<b&c";
+            Sql("insert into OUSR (USER_CODE, UserPassword) values ('" + clerk.CompanyUserName + "', 'a<b&c')");
+            Assert.False(server.Login(clerk).StartsWith("Error"));
         }
 
         [Theory]
@@ -45,6 +51,7 @@ namespace DIServer.Tests
             Assert.Equal(2, new XMLCommon().RowCount(rows));
             Assert.Equal(new[] { "First", "Second" }, Texts(rows, "//row/CardName"));
             Assert.Equal(new[] { "", "" }, Texts(rows, "//row/Phone1"));
+            Assert.Equal(new[] { "First" }, Texts(new BusinessParter().SelectBP(Session, "select CardName from OCRD where CardCode like '" + prefix + "%' and CardName < 'S'"), "//row/CardName"));
         }
 
         [Fact]
@@ -57,11 +64,13 @@ namespace DIServer.Tests
         public void ListAppliesEveryCondition()
         {
             string prefix = Unique("L");
-            Sql("insert into OCRD (CardCode, CardName, CardType) values ('" + prefix + "1', 'Alpha', 'S'), ('" + prefix + "2', 'Beta', 'S'), ('" + prefix + "3', 'Alpha', 'C')");
-            IDictionary conditions = new Hashtable { { "CardType", "=|'S'" }, { "CardName", "like|'Al%'" } };
+            Sql("insert into OCRD (CardCode, CardName, CardType) values ('" + prefix + "1', 'Alpha', 'S'), ('" + prefix + "2', 'Beta', 'S'), ('" + prefix + "3', 'Alpha', 'C'), ('" + prefix + "4', 'O''Neil', 'S')");
+            IDictionary conditions = new Hashtable { { "CardType", "=|S" }, { "CardName", "like|Al%" } };
 
             XmlDocument rows = new BusinessParter().GetBPList(Session, conditions, "select CardCode from OCRD where CardCode like '" + prefix + "%'");
             Assert.Equal(new[] { prefix + "1" }, Texts(rows, "//row/CardCode"));
+            rows = new BusinessParter().GetBPList(Session, new Hashtable { { "CardName", "=|O'Neil" } }, "select CardCode from OCRD where CardCode like '" + prefix + "%'");
+            Assert.Equal(new[] { prefix + "4" }, Texts(rows, "//row/CardCode"));
         }
 
         [Fact]
