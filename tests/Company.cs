@@ -11,6 +11,11 @@ namespace DIServer.Tests
     /// </summary>
     internal static class Company
     {
+        /// <summary>
+        /// The root of a fault reply, as the library's callers look for it
+        /// </summary>
+        public const string Fault = "<env:Fault>";
+
         private static readonly Lazy<string> session = new Lazy<string>(() => new DIServerBase().Login(Logon()));
 
         /// <summary>

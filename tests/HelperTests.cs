@@ -10,7 +10,6 @@ namespace DIServer.Tests
     /// </summary>
     public class HelperTests
     {
-        private const string Fault = "<env:Fault>";
         private readonly ExecuteSQL sql = new ExecuteSQL();
 
         private static string Text(XmlDocument doc, string xpath)

@@ -12,8 +12,6 @@ namespace DIServer.Tests
     /// </summary>
     public class ObjectTests
     {
-        private const string Fault = "<env:Fault>";
-
         private static XmlDocument Fill(XmlDocument doc, string xpath, string value)
         {
             doc.SelectSingleNode(xpath).InnerText = value;

@@ -20,7 +20,7 @@ namespace DIServer.Tests
             Assert.Equal(1, new XMLCommon().RowCount(new ExecuteSQL().xmlExecuteSQL(session, "select 1 as one")));
 
             server.Logout(session);
-            Assert.Contains("<env:Fault>", new ExecuteSQL().xmlExecuteSQL(session, "select 1 as one").InnerXml);
+            Assert.Contains(Fault, new ExecuteSQL().xmlExecuteSQL(session, "select 1 as one").InnerXml);
 
             DIModel.MLogon_Info clerk = Logon();
             clerk.CompanyUserName = Unique("U");
@@ -57,7 +57,7 @@ namespace DIServer.Tests
         [Fact]
         public void QueryErrorIsFault()
         {
-            Assert.Contains("<env:Fault>", Sql("select nothing from NoSuchTable"));
+            Assert.Contains(Fault, Sql("select nothing from NoSuchTable"));
         }
 
         [Fact]
