@@ -14,7 +14,7 @@ namespace DIServer
 
 		public XmlDocument xmlExecuteSQL(string SessionID, string strSql)
 		{
-			Node odoNode		=new	  NodeClass();			
+			Node diNode		=new	  NodeClass();			
 			string sReturn		=null;
 			string sInput		=null;
 			XmlDocument xmlOutput	=new	XmlDocument();
@@ -30,7 +30,7 @@ namespace DIServer
 			sInput+= "<dis:ExecuteSQL xmlns:dis=\"http://www.sap.com/SBO/DIS\">";
 			sInput += "<DoQuery>" + SecurityElement.Escape(strSql) + "</DoQuery>";
 			sInput+= "</dis:ExecuteSQL></env:Body></env:Envelope>";
-			sReturn = odoNode.Interact(sInput);	
+			sReturn = diNode.Interact(sInput);	
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
@@ -38,7 +38,7 @@ namespace DIServer
 		public XmlDocument xmlGetObjectPermission(string SessionID,string Object)
 		{
 
-			Node odoNode		=new	   NodeClass();			
+			Node diNode		=new	   NodeClass();			
 			string sReturn		=null;
 			string sInput		=null;
 			XmlDocument xmlOutput	=new	XmlDocument();
@@ -54,7 +54,7 @@ namespace DIServer
 			sInput+= "<dis:GetObjectPermission  xmlns:dis=\"http://www.sap.com/SBO/DIS\">";
 			sInput += "<Object>" + Object + "</Object>";
 			sInput+= "</dis:GetObjectPermission ></env:Body></env:Envelope>";  
-			sReturn = odoNode.Interact(sInput);			
+			sReturn = diNode.Interact(sInput);			
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
@@ -64,7 +64,7 @@ namespace DIServer
 		public XmlDocument xmlDateToString(string SessionID,string DateToString)
 		{
 
-			Node odoNode		=new	  NodeClass();			
+			Node diNode		=new	  NodeClass();			
 			string sReturn		=null;
 			string sInput		=null;
 			XmlDocument xmlOutput	=new	XmlDocument();
@@ -80,7 +80,7 @@ namespace DIServer
 			sInput+= "<dis:Format_DateToString xmlns:dis=\"http://www.sap.com/SBO/DIS\">";
 			sInput += "<inDate>" + DateToString + "</inDate>";
 			sInput+= "</dis:Format_DateToString></env:Body></env:Envelope>";
-			sReturn = odoNode.Interact(sInput);		
+			sReturn = diNode.Interact(sInput);		
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
@@ -90,7 +90,7 @@ namespace DIServer
 		public XmlDocument xmlStringToDate(string SessionID,string StringToDate)
 		{
 
-			Node odoNode		=new	   NodeClass();			
+			Node diNode		=new	   NodeClass();			
 			string sReturn		=null;
 			string sInput		=null;
 			XmlDocument xmlOutput	=new	XmlDocument();
@@ -106,7 +106,7 @@ namespace DIServer
 			sInput+= "<dis:Format_StringToDate xmlns:dis=\"http://www.sap.com/SBO/DIS\">";
 			sInput += "<inStr>" + StringToDate + "</inStr>";
 			sInput+= "</dis:Format_StringToDate></env:Body></env:Envelope>";
-			sReturn = odoNode.Interact(sInput);			
+			sReturn = diNode.Interact(sInput);			
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
@@ -114,7 +114,7 @@ namespace DIServer
 		public XmlDocument xmlMoneyToString(string SessionID,string MoneyToString)
 		{
 
-			Node odoNode		=new	 NodeClass();			
+			Node diNode		=new	 NodeClass();			
 			string sReturn		=null;
 			string sInput		=null;
 			XmlDocument xmlOutput	=new	XmlDocument();
@@ -130,7 +130,7 @@ namespace DIServer
 			sInput+= "<dis:Format_MoneyToString  xmlns:dis=\"http://www.sap.com/SBO/DIS\">";
 			sInput += "<inMoney>" + MoneyToString + "</inMoney>";
 			sInput+= "</dis:Format_MoneyToString ></env:Body></env:Envelope>";
-			sReturn = odoNode.Interact(sInput);			
+			sReturn = diNode.Interact(sInput);			
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
@@ -139,7 +139,7 @@ namespace DIServer
 		public XmlDocument xmlGetBPList(string SessionID,string sBPType)
 		{
 
-			Node odoNode		=new	    NodeClass();			
+			Node diNode		=new	    NodeClass();			
 			string sReturn		=null;
 			string sInput		=null;
 			XmlDocument xmlOutput	=new	XmlDocument();
@@ -155,7 +155,7 @@ namespace DIServer
 			sInput+= "<dis:GetBPList  xmlns:dis=\"http://www.sap.com/SBO/DIS\">";
 			sInput += "<CardType>" + sBPType + "</CardType>";
 			sInput+= "</dis:GetBPList ></env:Body></env:Envelope>";
-			sReturn = odoNode.Interact(sInput);	
+			sReturn = diNode.Interact(sInput);	
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
@@ -164,7 +164,7 @@ namespace DIServer
 		public XmlDocument xmlGetBusinessObjectXmlSchema(string SessionID,string Object)
 		{
 
-			Node odoNode		=new	  NodeClass();			
+			Node diNode		=new	  NodeClass();			
 			string sReturn		=null;
 			string sInput		=null;
 			XmlDocument xmlOutput	=new	XmlDocument();
@@ -180,7 +180,7 @@ namespace DIServer
 			sInput+= "<dis:GetBusinessObjectXmlSchema  xmlns:dis=\"http://www.sap.com/SBO/DIS\">";
 			sInput += "<Object>" + Object + "</Object>";
 			sInput+= "</dis:GetBusinessObjectXmlSchema ></env:Body></env:Envelope>";
-			sReturn = odoNode.Interact(sInput);	
+			sReturn = diNode.Interact(sInput);	
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
@@ -189,7 +189,7 @@ namespace DIServer
 
 		public XmlDocument xmlGetByKey(string SessionID,string Object,string sKey)
 		{
-			Node odoNode		=new	  NodeClass();			
+			Node diNode		=new	  NodeClass();			
 			string sReturn		=null;
 			string sInput		=null;
 			XmlDocument xmlOutput	=new	XmlDocument();
@@ -206,7 +206,7 @@ namespace DIServer
 			sInput += "<Object>" + Object + "</Object>";
 			sInput+= sKey;
 			sInput+= "</dis:GetByKey  ></env:Body></env:Envelope>";
-			sReturn = odoNode.Interact(sInput);	
+			sReturn = diNode.Interact(sInput);	
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
@@ -216,7 +216,7 @@ namespace DIServer
 		public XmlDocument xmlGetDueDate(string SessionID,string refDate,string CardCode)
 		{
 
-			Node odoNode		=new	   NodeClass();			
+			Node diNode		=new	   NodeClass();			
 			string sReturn		=null;
 			string sInput		=null;
 			XmlDocument xmlOutput	=new	XmlDocument();
@@ -233,7 +233,7 @@ namespace DIServer
 			sInput += "<CardCode>" + CardCode + "</CardCode>";
 			sInput += "<refDate>" + refDate + "</refDate>";
 			sInput+= "</dis:GetDueDate ></env:Body></env:Envelope>";
-			sReturn = odoNode.Interact(sInput);	
+			sReturn = diNode.Interact(sInput);	
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
@@ -241,7 +241,7 @@ namespace DIServer
 		}
 		public XmlDocument xmlGetSystemCurrency(string SessionID)
 		{
-			Node odoNode		=new	  NodeClass();			
+			Node diNode		=new	  NodeClass();			
 			string sReturn		=null;
 			string sInput		=null;
 			XmlDocument xmlOutput	=new	XmlDocument();
@@ -256,7 +256,7 @@ namespace DIServer
 			sInput+= "<env:Body>";
 			sInput+= "<dis:GetSystemCurrency xmlns:dis=\"http://www.sap.com/SBO/DIS\">";
 			sInput+= "</dis:GetSystemCurrency></env:Body></env:Envelope>";
-			sReturn = odoNode.Interact(sInput);	
+			sReturn = diNode.Interact(sInput);	
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
@@ -264,7 +264,7 @@ namespace DIServer
 		}
 		public XmlDocument xmlGetLocalCurrency(string SessionID)
 		{
-			Node odoNode		=new	   NodeClass();			
+			Node diNode		=new	   NodeClass();			
 			string sReturn		=null;
 			string sInput		=null;
 			XmlDocument xmlOutput	=new	XmlDocument();
@@ -279,14 +279,14 @@ namespace DIServer
 			sInput+= "<env:Body>";
 			sInput+= "<dis:GetLocalCurrency  xmlns:dis=\"http://www.sap.com/SBO/DIS\">";
 			sInput+= "</dis:GetLocalCurrency ></env:Body></env:Envelope>";
-			sReturn = odoNode.Interact(sInput);	
+			sReturn = diNode.Interact(sInput);	
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
 		}
 		public XmlDocument xmlGetCurrenceRate(string SessionID,string Currency,string sDay)
 		{
-			Node odoNode		=new	     NodeClass();			
+			Node diNode		=new	     NodeClass();			
 			string sReturn		=null;
 			string sInput		=null;
 			XmlDocument xmlOutput	=new	XmlDocument();
@@ -304,7 +304,7 @@ namespace DIServer
 			sInput += "<Currency>" + Currency + "</Currency>";
 			sInput += "<Date>" + sDay + "</Date>";
 			sInput+= "</dis:GetCurrencyRate  ></env:Body></env:Envelope>";
-			sReturn = odoNode.Interact(sInput);	
+			sReturn = diNode.Interact(sInput);	
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
@@ -313,7 +313,7 @@ namespace DIServer
 		public XmlDocument xmlGetItemPrice(string SessionID,string sCardCode,string sItemCode,string sQuantity,string sDate)
 		{
            
-			Node odoNode		=new	     NodeClass();			
+			Node diNode		=new	     NodeClass();			
 			string sReturn		=null;
 			string sInput		=null;
 			XmlDocument xmlOutput	=new	XmlDocument();
@@ -333,14 +333,14 @@ namespace DIServer
 			sInput+= "<Quantity>" + sQuantity + "</Quantity>";
 			sInput+= "<Date>" + sDate + "</Date>";			
 			sInput+= "</dis:GetItemPrice></env:Body></env:Envelope>";
-			sReturn = odoNode.Interact(sInput);	
+			sReturn = diNode.Interact(sInput);	
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
 		}
 		public XmlDocument AddObject(string SessionID,string xmlObject)
 		{
-			Node odoNode		=new	   NodeClass();
+			Node diNode		=new	   NodeClass();
 
 			XmlDocument xmlOutput	=new	XmlDocument();
 			XmlDocument xmlInput =new XmlDocument();
@@ -362,14 +362,14 @@ namespace DIServer
 			sInput+= emptyNode.InnerXml;
 			sInput+= "</dis:AddObject></env:Body></env:Envelope>";
 
-			string sReturn = odoNode.Interact(sInput);			
+			string sReturn = diNode.Interact(sInput);			
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
 		}
 		public XmlDocument UpdateBusinessObject(string SessionID, string xmlObject)
 		{
-			Node odoNode		=new	  NodeClass();
+			Node diNode		=new	  NodeClass();
 
 			XmlDocument xmlOutput	=new	XmlDocument();
 			XmlDocument xmlInput =new XmlDocument();
@@ -392,7 +392,7 @@ namespace DIServer
 			sInput+= emptyNode.InnerXml;
 			sInput+= "</dis:UpdateObject></env:Body></env:Envelope>";
 
-			string sReturn = odoNode.Interact(sInput);			
+			string sReturn = diNode.Interact(sInput);			
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
@@ -400,7 +400,7 @@ namespace DIServer
 		public XmlDocument RemoveBusinessObject(string SessionID, string xmlObject)
 		{
 
-			Node odoNode		=new	   NodeClass();
+			Node diNode		=new	   NodeClass();
 
 			XmlDocument xmlOutput	=new	XmlDocument();
 			XmlDocument xmlInput =new XmlDocument();
@@ -422,14 +422,14 @@ namespace DIServer
 			sInput+= emptyNode.InnerXml;
 			sInput+= "</dis:RemoveObject></env:Body></env:Envelope>";
 
-			string sReturn = odoNode.Interact(sInput);			
+			string sReturn = diNode.Interact(sInput);			
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
 		}
 		public XmlDocument CancelBusinessObject(string SessionID, string xmlObject)
 		{
-			Node odoNode		=new	   NodeClass();
+			Node diNode		=new	   NodeClass();
 
 			XmlDocument xmlOutput	=new	XmlDocument();
 			XmlDocument xmlInput =new XmlDocument();
@@ -451,7 +451,7 @@ namespace DIServer
 			sInput+= emptyNode.InnerXml;
 			sInput+= "</dis:CancelObject></env:Body></env:Envelope>";
 
-			string sReturn = odoNode.Interact(sInput);			
+			string sReturn = diNode.Interact(sInput);			
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
@@ -459,7 +459,7 @@ namespace DIServer
 		public XmlDocument CloseBusinessObject(string SessionID, string xmlObject)
 		{
 
-			Node odoNode		=new	  NodeClass();
+			Node diNode		=new	  NodeClass();
 
 			XmlDocument xmlOutput	=new	XmlDocument();
 			XmlDocument xmlInput =new XmlDocument();
@@ -482,7 +482,7 @@ namespace DIServer
 			sInput+= emptyNode.InnerXml;
 			sInput+= "</dis:CloseObject ></env:Body></env:Envelope>";
 
-			string sReturn = odoNode.Interact(sInput);			
+			string sReturn = diNode.Interact(sInput);			
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
@@ -491,7 +491,7 @@ namespace DIServer
 		public XmlDocument GetBusinessObjectTemplate(string SessionID,string Object)
 		{
 		
-			Node odoNode		=new	  NodeClass();
+			Node diNode		=new	  NodeClass();
 
 			XmlDocument xmlOutput	=new	XmlDocument();
 
@@ -510,7 +510,7 @@ namespace DIServer
 			sInput += "<Object>" + Object + "</Object>";
 			sInput+= "</dis:GetBusinessObjectTemplate></env:Body></env:Envelope>";
 
-			string sReturn = odoNode.Interact(sInput);			
+			string sReturn = diNode.Interact(sInput);			
 
 			xmlOutput.LoadXml(sReturn);
 			return Common.RemoveEnv(xmlOutput);
@@ -598,7 +598,7 @@ namespace DIServer
 		public string Login(MLogon_Info _info)
 		{
 
-			Node odoNode		=new	 NodeClass();			
+			Node diNode		=new	 NodeClass();			
 			string sReturn		=null;
 			
 			string sInput		=null;
@@ -617,28 +617,28 @@ namespace DIServer
 			sInput+= "<LicenseServer>" + _info.LicenseServer + "</LicenseServer>";
 			sInput+= "</dis:Login></env:Body></env:Envelope>";
 		
-			sReturn = odoNode.Interact(sInput);		
+			sReturn = diNode.Interact(sInput);		
 
 			
-			XmlValidatingReader odoReader=new System.Xml.XmlValidatingReader(sReturn,XmlNodeType.Document,null);
-			odoReader.XmlResolver=null;
+			XmlValidatingReader xmlReader=new System.Xml.XmlValidatingReader(sReturn,XmlNodeType.Document,null);
+			xmlReader.XmlResolver=null;
 
 			string rValue="";
-			while (odoReader.Read())
+			while (xmlReader.Read())
 			{
-				if(odoReader.NodeType==XmlNodeType.Text)
+				if(xmlReader.NodeType==XmlNodeType.Text)
 				{
 					if(rValue=="")
 					{
-						rValue=rValue+odoReader.Value;
+						rValue=rValue+xmlReader.Value;
 					}
 					else if(rValue.StartsWith("Error"))
 					{
-						rValue=rValue+" "+odoReader.Value;
+						rValue=rValue+" "+xmlReader.Value;
 					}
 					else
 					{
-						rValue="Error "+rValue+" "+odoReader.Value;
+						rValue="Error "+rValue+" "+xmlReader.Value;
 					}
 				}
 			}
@@ -653,7 +653,7 @@ namespace DIServer
 		public bool Logout(string SessionID)
 		{
 
-			Node odoNode		=new	  NodeClass();			
+			Node diNode		=new	  NodeClass();			
 
 			XmlDocument xmlOutput	=new	XmlDocument();
 
@@ -670,27 +670,27 @@ namespace DIServer
 			sInput+= "<dis:Logout xmlns:dis=\"http://www.sap.com/SBO/DIS\">";
 			sInput+= "</dis:Logout></env:Body></env:Envelope>";
 
-			string sReturn = odoNode.Interact(sInput);	
+			string sReturn = diNode.Interact(sInput);	
 			
-			XmlValidatingReader odoReader=new System.Xml.XmlValidatingReader(sReturn,XmlNodeType.Document,null);
-			odoReader.XmlResolver=null;
+			XmlValidatingReader xmlReader=new System.Xml.XmlValidatingReader(sReturn,XmlNodeType.Document,null);
+			xmlReader.XmlResolver=null;
 
 			string rValue="";
-			while (odoReader.Read())
+			while (xmlReader.Read())
 			{
-				if(odoReader.NodeType==XmlNodeType.Text)
+				if(xmlReader.NodeType==XmlNodeType.Text)
 				{
 					if(rValue=="")
 					{
-						rValue=rValue+odoReader.Value;
+						rValue=rValue+xmlReader.Value;
 					}
 					else if(rValue.StartsWith("Error"))
 					{
-						rValue=rValue+" "+odoReader.Value;
+						rValue=rValue+" "+xmlReader.Value;
 					}
 					else
 					{
-						rValue="Error "+rValue+" "+odoReader.Value;
+						rValue="Error "+rValue+" "+xmlReader.Value;
 					}
 				}
 			}
