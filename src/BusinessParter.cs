@@ -64,24 +64,24 @@ namespace DIServer
         }
         public XmlDocument GetBPList(string SessionID, System.Collections.IDictionary dict, string sql)
         {
-            StringBuilder strb = new StringBuilder();
-            StringBuilder strb1 = new StringBuilder();
+            StringBuilder strBPList = new StringBuilder();
+            StringBuilder strBuilder = new StringBuilder();
 
-            IEnumerator f = dict.Keys.GetEnumerator();
-            IEnumerator g = dict.Values.GetEnumerator();
-            string[] str = new string[2];
+            IEnumerator keys = dict.Keys.GetEnumerator();
+            IEnumerator values = dict.Values.GetEnumerator();
+            string[] strarr = new string[2];
             string temp = "";
 
             for (int i = 0; i < dict.Count; i++)
             {
-                f.MoveNext();
-                g.MoveNext();
-                temp = (string)g.Current;
-                str = temp.Split('|');
-                strb1.Append(" and  " + f.Current.ToString() + " " + str[0].ToString() + " N'" + str[1].ToString().Replace("'", "''") + "' ");
+                keys.MoveNext();
+                values.MoveNext();
+                temp = (string)values.Current;
+                strarr = temp.Split('|');
+                strBuilder.Append(" and  " + keys.Current + " " + strarr[0] + " N'" + strarr[1].Replace("'", "''") + "' ");
             }
-            strb.Append(sql + strb1.ToString());
-            return this.SelectBP(SessionID, strb.ToString());
+            strBPList.Append(sql + strBuilder.ToString());
+            return this.SelectBP(SessionID, strBPList.ToString());
 
         }
         /// <summary>

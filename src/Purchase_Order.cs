@@ -38,24 +38,24 @@ namespace DIServer
         }
         public XmlDocument GetPurchaseOrderList(string SessionID, System.Collections.IDictionary dict, string sql)
         {
-            StringBuilder strb = new StringBuilder();
-            StringBuilder strb1 = new StringBuilder();
+            StringBuilder strPurchaseOrderList = new StringBuilder();
+            StringBuilder strBuilder = new StringBuilder();
 
-            IEnumerator f = dict.Keys.GetEnumerator();
-            IEnumerator g = dict.Values.GetEnumerator();
-            string[] str = new string[2];
+            IEnumerator keys = dict.Keys.GetEnumerator();
+            IEnumerator values = dict.Values.GetEnumerator();
+            string[] strarr = new string[2];
             string temp = "";
 
             for (int i = 0; i < dict.Count; i++)
             {
-                f.MoveNext();
-                g.MoveNext();
-                temp = (string)g.Current;
-                str = temp.Split('|');
-                strb1.Append(" and  " + f.Current.ToString() + " " + str[0].ToString() + " N'" + str[1].ToString().Replace("'", "''") + "' ");
+                keys.MoveNext();
+                values.MoveNext();
+                temp = (string)values.Current;
+                strarr = temp.Split('|');
+                strBuilder.Append(" and  " + keys.Current + " " + strarr[0] + " N'" + strarr[1].Replace("'", "''") + "' ");
             }
-            strb.Append(sql + strb1.ToString());
-            return this.SelectPurchaseOrder(SessionID, strb.ToString());
+            strPurchaseOrderList.Append(sql + strBuilder.ToString());
+            return this.SelectPurchaseOrder(SessionID, strPurchaseOrderList.ToString());
 
         }
     }
