@@ -66,17 +66,17 @@ namespace DIServer.Common
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(xmlPath);
-            XmlNode cChellOperator = xmlDoc.SelectSingleNode("//" + MainNode);
+            XmlNode cParent = xmlDoc.SelectSingleNode("//" + MainNode);
             XmlElement cChild = xmlDoc.CreateElement(ChildNode);
             cChild.SetAttribute("value", MValue);
             // The new child is appended under the first MainNode match; no match leaves a null
             // parent and throws.
-            cChellOperator.AppendChild(cChild);
+            cParent.AppendChild(cChild);
             for (int i = 0; i < Element.Length; i++)
             {
-                XmlElement cDoctype = xmlDoc.CreateElement(Element[i]);
-                cDoctype.InnerText = Content[i];
-                cChild.AppendChild(cDoctype);
+                XmlElement cElement = xmlDoc.CreateElement(Element[i]);
+                cElement.InnerText = Content[i];
+                cChild.AppendChild(cElement);
             }
             xmlDoc.Save(xmlPath);
         }
@@ -86,42 +86,42 @@ namespace DIServer.Common
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(xmlPath);
-            XmlNode cChellOperator = xmlDoc.SelectSingleNode("//" + MainNode);
+            XmlNode cParent = xmlDoc.SelectSingleNode("//" + MainNode);
             XmlElement cChild = xmlDoc.CreateElement(ChildNode);
             cChild.SetAttribute("value", CValue);
-            cChellOperator.AppendChild(cChild);
+            cParent.AppendChild(cChild);
             for (int i = 0; i < mContent.Length; i++)
             {
-                XmlElement cDoctype = xmlDoc.CreateElement(Manager);
-                cDoctype.InnerText = mContent[i];
+                XmlElement cElement = xmlDoc.CreateElement(Manager);
+                cElement.InnerText = mContent[i];
                 // Each manager and employee entry carries the department's value attribute, so it
                 // can be found with the same value used for the department.
-                cDoctype.SetAttribute("value", CValue);
-                cChild.AppendChild(cDoctype);
+                cElement.SetAttribute("value", CValue);
+                cChild.AppendChild(cElement);
             }
             for (int i = 0; i < eContent.Length; i++)
             {
-                XmlElement cDoctype = xmlDoc.CreateElement(Employee);
-                cDoctype.InnerText = eContent[i];
-                cDoctype.SetAttribute("value", CValue);
-                cChild.AppendChild(cDoctype);
+                XmlElement cElement = xmlDoc.CreateElement(Employee);
+                cElement.InnerText = eContent[i];
+                cElement.SetAttribute("value", CValue);
+                cChild.AppendChild(cElement);
             }
             xmlDoc.Save(xmlPath);
         }
 
         public XmlDocument InsertNodeToXMLDocument(XmlDocument xmlDoc, XmlNode xmlNode, string FatherNode)
         {
-            XmlNode xCenter = xmlDoc.SelectSingleNode("//" + FatherNode);
+            XmlNode xParent = xmlDoc.SelectSingleNode("//" + FatherNode);
             // Only the first child's name is copied, plus the name and text of its children.
             // Attributes and deeper nesting become plain text. The passed document is changed and
             // returned.
             XmlElement cChild = xmlDoc.CreateElement(xmlNode.FirstChild.Name);
-            xCenter.AppendChild(cChild);
+            xParent.AppendChild(cChild);
             for (int i = 0; i < xmlNode.FirstChild.ChildNodes.Count; i++)
             {
-                XmlElement cDoctype = xmlDoc.CreateElement(xmlNode.FirstChild.ChildNodes[i].Name);
-                cDoctype.InnerText = xmlNode.FirstChild.ChildNodes[i].InnerText;
-                cChild.AppendChild(cDoctype);
+                XmlElement cElement = xmlDoc.CreateElement(xmlNode.FirstChild.ChildNodes[i].Name);
+                cElement.InnerText = xmlNode.FirstChild.ChildNodes[i].InnerText;
+                cChild.AppendChild(cElement);
             }
             return xmlDoc;
         }
@@ -139,8 +139,8 @@ namespace DIServer.Common
             xmlDoc.Load(xmlPath);
             // sValue sits inside single quotes in the expression, so it must not itself contain a
             // single quote.
-            string cc = "//" + ChildNode + "[@value='" + sValue + "']";
-            XmlNode RemoveChild = xmlDoc.SelectSingleNode(cc);
+            string sPath = "//" + ChildNode + "[@value='" + sValue + "']";
+            XmlNode RemoveChild = xmlDoc.SelectSingleNode(sPath);
             if (RemoveChild != null)
             {
                 // XmlNode.RemoveChild throws when the match found anywhere in the document is not
@@ -185,9 +185,9 @@ namespace DIServer.Common
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(xmlPath);
-            string cc = "//" + ChildNode + "[@value='" + sValue + "']";
-            XmlNode RemoveChild = xmlDoc.SelectSingleNode(cc);
-            if (RemoveChild != null)
+            string sPath = "//" + ChildNode + "[@value='" + sValue + "']";
+            XmlNode xNode = xmlDoc.SelectSingleNode(sPath);
+            if (xNode != null)
             {
                 return true;
             }
