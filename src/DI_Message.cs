@@ -35,8 +35,7 @@ namespace DIServer
         /// </summary>
         public XmlDocument DeleteMessage(string SessionID, string ID)
         {
-            XmlDocument xdc = new XmlDocument();
-            xdc = this.GetMessageTemplate(SessionID);
+            XmlDocument xdc = this.GetMessageTemplate(SessionID);
             xdc.SelectSingleNode("//Code").InnerText = ID;
             xdc=obj.RemoveBusinessObject(SessionID, xdc.OuterXml);
             return xdc;

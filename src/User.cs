@@ -44,22 +44,21 @@ namespace DIServer
         /// <summary>
         /// get user info
         /// </summary>
-        public XmlDocument GetUserinfo(string SessionID, string CardCode)
+        public XmlDocument GetUserinfo(string SessionID, string UserCode)
         {
             ExecuteSQL obj = new ExecuteSQL();
-            string shortXml = "oUsers";
+            string Object = "oUsers";
             string userKey = "";
-            userKey = "<InternalKey>" + GetUserInternalKey(SessionID, CardCode) + "</InternalKey> ";
+            userKey = "<InternalKey>" + GetUserInternalKey(SessionID, UserCode) + "</InternalKey> ";
 
-            return obj.xmlGetByKey(SessionID, shortXml, userKey);
+            return obj.xmlGetByKey(SessionID, Object, userKey);
         }
         /// <summary>
         /// get user Info object
         /// </summary>
-        public DIModel.MUser_Info GetUser(string SessionID, string CardCode)
+        public DIModel.MUser_Info GetUser(string SessionID, string UserCode)
         {
-            XmlDocument temp = new XmlDocument();
-            temp = this.GetUserinfo(SessionID, CardCode);
+            XmlDocument temp = this.GetUserinfo(SessionID, UserCode);
             if (temp.InnerXml.Contains("<env:Fault>") == true)
                 return null;
             else
@@ -89,9 +88,9 @@ namespace DIServer
         /// <summary>
         ///  get user InternalKey
         /// </summary> 
-        public string GetUserInternalKey(string SessionID, string CardCode)
+        public string GetUserInternalKey(string SessionID, string UserCode)
         {
-            string sql = "SELECT INTERNAL_K FROM OUSR WHERE USER_CODE=N'" + (CardCode ?? "").Replace("'", "''") + "'";
+            string sql = "SELECT INTERNAL_K FROM OUSR WHERE USER_CODE=N'" + (UserCode ?? "").Replace("'", "''") + "'";
             XmlDocument temp;
             XmlNodeList tempNode;
             ExecuteSQL mDb = new ExecuteSQL();
