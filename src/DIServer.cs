@@ -769,7 +769,6 @@ namespace DIServer
 		}
 		public XmlDocument GetIteminfo(string SessionID,string ItemCode)
 		{
-			ExecuteSQL obj=new ExecuteSQL();
 			string Object="oItems";
 			string sKey="";
 			sKey="<ItemCode>"+SecurityElement.Escape(ItemCode)+"</ItemCode> ";
