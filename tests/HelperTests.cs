@@ -6,7 +6,7 @@ using static DIServer.Tests.Company;
 namespace DIServer.Tests
 {
     /// <summary>
-    /// J12 to J14: the DI helper commands through ExecuteSQL
+    /// The DI helper commands through ExecuteSQL
     /// </summary>
     public class HelperTests
     {

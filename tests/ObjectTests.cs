@@ -8,7 +8,7 @@ using static DIServer.Tests.Company;
 namespace DIServer.Tests
 {
     /// <summary>
-    /// J5 to J11: business objects through the stand-in
+    /// Business objects through the stand-in
     /// </summary>
     public class ObjectTests
     {

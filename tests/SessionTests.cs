@@ -7,7 +7,7 @@ using static DIServer.Tests.Company;
 namespace DIServer.Tests
 {
     /// <summary>
-    /// J1 to J4 and the SQL parts of User
+    /// Login, logout, SQL queries, filtered and lookup lists, and the SQL parts of User
     /// </summary>
     public class SessionTests
     {

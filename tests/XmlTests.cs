@@ -6,7 +6,7 @@ using DIServer.Common;
 namespace DIServer.Tests
 {
     /// <summary>
-    /// J15 to J17: XMLCommon on files in a temp folder
+    /// XMLCommon on files in a temp folder
     /// </summary>
     public class XmlTests : IDisposable
     {
